@@ -44,8 +44,9 @@ namespace Haestad.Delaware.ModelingObjects.Dynamic
 			ModelDataSet model = new ModelDataSet();
 			foreach (string line in File.ReadAllLines(FilePath).Where(l => l.Trim().Length > 0))
 			{
-				string[] f = line.Split(new[] { ' ' }, line.StartsWith("link ") ? 6 : 4);
-				if (f.Length < (f[0] == "link" ? 6 : 4))
+				int fieldCount = line.StartsWith("link ") ? 6 : 4;
+				string[] f = line.Split(new[] { ' ' }, fieldCount);
+				if (f.Length < fieldCount)
 					throw new FormatException("Not a model record: " + line);
 				if (f[0] == "set")
 					model.SelectionSets.Add(new ModelSelectionSet(model, int.Parse(f[1]), f[3], f[2].Split(',').Select(int.Parse)));
@@ -57,6 +58,7 @@ namespace Haestad.Delaware.ModelingObjects.Dynamic
 					throw new FormatException("Not a model record: " + line);
 			}
 			dataSet = model;
+			DomainDataSetManager = new DomainDataSetManager(model);
 		}
 
 		/// <summary>Writes the model back to its file.</summary>
@@ -66,10 +68,7 @@ namespace Haestad.Delaware.ModelingObjects.Dynamic
 				.Concat(dataSet.SelectionSets.Cast<ModelSelectionSet>().Select(s => s.ToString())));
 		}
 
-		public DomainDataSetManager DomainDataSetManager
-		{
-			get { return new DomainDataSetManager(dataSet); }
-		}
+		public DomainDataSetManager DomainDataSetManager { get; private set; }
 
 		private string FilePath
 		{
@@ -89,7 +88,7 @@ namespace Haestad.Delaware.ModelingObjects.Dynamic
 		/// <summary>A model file holds one data set, with id 1.</summary>
 		public IDomainDataSet DomainDataSet(int id)
 		{
-			if (id != 1 || dataSet == null)
+			if (id != 1)
 				throw new ArgumentException("No data set " + id);
 			return dataSet;
 		}
