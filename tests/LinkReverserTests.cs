@@ -2,6 +2,7 @@ namespace WaterObjects.NET.LinkRerverser.Tests
 {
 	using System.IO;
 	using System.Linq;
+	using System.Reflection;
 	using System.Windows.Forms;
 	using Haestad.Domain;
 	using Haestad.Support.Support;
@@ -38,6 +39,15 @@ namespace WaterObjects.NET.LinkRerverser.Tests
 				Assert.True(form.Controls["buttonBrowse"].Enabled);
 				Assert.False(form.Controls["comboBoxSelectionSet"].Enabled);
 				Assert.False(form.Controls["buttonReverse"].Enabled);
+
+				// Cancelling the file dialog leaves Browse enabled.
+				form.Show();
+				Timer timer = new Timer { Interval = 500 };
+				timer.Tick += (sender, e) => Application.OpenForms.Cast<Form>().Last().Close();
+				timer.Start();
+				((Button)form.Controls["buttonBrowse"]).PerformClick();
+				timer.Dispose();
+				Assert.True(form.Controls["buttonBrowse"].Enabled);
 			}
 		}
 
@@ -54,6 +64,17 @@ namespace WaterObjects.NET.LinkRerverser.Tests
 				model.LoadSelectionSet(comboBox);
 				Assert.Equal(new[] { "Gravity links and a manhole", "Pressure main" },
 					comboBox.Items.Cast<DictionaryEntryEx>().Select(e => e.Key));
+			}
+
+			// A model with no selection sets leaves Reverse disabled.
+			string path = Path.GetTempFileName();
+			File.WriteAllLines(path, File.ReadAllLines("Sample.swg.mdb").Where(line => !line.StartsWith("set ")));
+			using (FormBatchLinkReverse form = new FormBatchLinkReverse())
+			{
+				typeof(FormBatchLinkReverse).GetField("modelFilePath", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, path);
+				typeof(FormBatchLinkReverse).GetMethod("OpenModel", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null);
+				Assert.True(form.Controls["comboBoxSelectionSet"].Enabled);
+				Assert.False(form.Controls["buttonReverse"].Enabled);
 			}
 		}
 

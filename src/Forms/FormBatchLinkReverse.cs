@@ -154,7 +154,8 @@ namespace WaterObjects.NET.LinkRerverser.Forms
 			if( hydraulicModel.Open(modelFilePath) )
 			{
 				this.buttonBrowse.Enabled = false;
-				this.buttonReverse.Enabled = true;
+				// With no selection sets there is nothing to reverse.
+				this.buttonReverse.Enabled = hydraulicModel.DomainDataSet.SelectionSetManager.Elements().Count > 0;
 				this.comboBoxSelectionSet.Enabled = true;
 				LoadComboBox();
 			}
@@ -214,6 +215,8 @@ namespace WaterObjects.NET.LinkRerverser.Forms
 			}
 
 			fileDialog.Dispose();
+			// Browse comes back after a cancel or a failed open.
+			this.buttonBrowse.Enabled = hydraulicModel.DataSource == null;
 		}
 
 		private  void buttonReverse_Click(object sender, EventArgs e)
