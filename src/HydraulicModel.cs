@@ -113,7 +113,7 @@ namespace WaterObjects.NET.LinkRerverser
 				// The type is looked up for each ID because one selection set can mix element
 				// types.
 				IDomainElementManager domainElementManager = DomainDataSet.DomainElementManager(DomainDataSet.DomainElementTypeID(IDs[i]));
-				if(domainElementManager.DomainElementType().DomainElementShapeType() == DomainElementShapeType.LinearNetworkElement)
+				if(DomainDataSet.DomainElementTypeID(IDs[i]) == domainElementTypeID && domainElementManager.DomainElementType().DomainElementShapeType() == DomainElementShapeType.LinearNetworkElement)
 				{
           validIDs.Add(IDs[i]);
 

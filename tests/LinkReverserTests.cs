@@ -97,10 +97,10 @@ namespace WaterObjects.NET.LinkRerverser.Tests
 		}
 
 		[Fact]
-		public void ReverseOfLinearElementOfAnotherTypeFails()
+		public void ReverseSkipsLinearElementOfAnotherType()
 		{
 			HydraulicModel model = OpenCopyOfSample(Path.GetTempFileName());
-			Assert.False(model.ReverseLinkDirection(SelectionSet(model, "Pressure main"), new ProgressBar()));
+			Assert.True(model.ReverseLinkDirection(SelectionSet(model, "Pressure main"), new ProgressBar()));
 		}
 	}
 }
