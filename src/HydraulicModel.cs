@@ -112,8 +112,9 @@ namespace WaterObjects.NET.LinkRerverser
 			{
 				// The type is looked up for each ID because one selection set can mix element
 				// types.
-				IDomainElementManager domainElementManager = DomainDataSet.DomainElementManager(DomainDataSet.DomainElementTypeID(IDs[i]));
-				if(DomainDataSet.DomainElementTypeID(IDs[i]) == domainElementTypeID && domainElementManager.DomainElementType().DomainElementShapeType() == DomainElementShapeType.LinearNetworkElement)
+				int elementTypeID = DomainDataSet.DomainElementTypeID(IDs[i]);
+				IDomainElementManager domainElementManager = DomainDataSet.DomainElementManager(elementTypeID);
+				if(elementTypeID == domainElementTypeID && domainElementManager.DomainElementType().DomainElementShapeType() == DomainElementShapeType.LinearNetworkElement)
 				{
           validIDs.Add(IDs[i]);
 
