@@ -45,8 +45,7 @@ namespace WaterObjects.NET.LinkRerverser
 			}
 			catch
 			{
-				string msg = "Error occured during opening the model database file";
-				MessageBox.Show(msg, String.Empty, MessageBoxButtons.OK,MessageBoxIcon.Error);
+				MessageBox.Show("Error occured during opening the model database file", String.Empty, MessageBoxButtons.OK,MessageBoxIcon.Error);
 				return false;
 			}
 			finally
@@ -127,18 +126,14 @@ namespace WaterObjects.NET.LinkRerverser
 
 		private HmIDCollection IDsFromSelectionSet(ISelectionSet selectionSet)
 		{
-			HmIDCollection selectionSetIDs = new HmIDCollection();
-
-			selectionSetIDs = (HmIDCollection) selectionSet.SelectionSetField("SelectionSetElementIDs").GetValue(selectionSet.Id);
-
-			return selectionSetIDs;
+			return (HmIDCollection) selectionSet.SelectionSetField("SelectionSetElementIDs").GetValue(selectionSet.Id);
 		}
 
 		private bool SwapEndNodes(int linkID)
 		{
 			try
 			{
-				IDomainElement link = (IDomainElement) DomainDataSet.DomainElementManager(LinkElementTypeID).Element(linkID);
+				IDomainElement link = DomainDataSet.DomainElementManager(LinkElementTypeID).Element(linkID);
 
 				IEditField startNodeLookupField = (IEditField)link.DomainElementField("HMITopologyStartNodeID", "HMIDataSetTopology");
 				IEditField stopNodeLookupField = (IEditField)link.DomainElementField("HMITopologyStopNodeID", "HMIDataSetTopology");
