@@ -61,7 +61,7 @@ namespace WaterObjects.NET.LinkRerverser
 			
 			ISelectionSet selectionSet = null;
 
-			for(int i = 0; i <= DomainDataSet.SelectionSetManager.Elements().Count - 1; i += 1)
+			for(int i = 0; i < DomainDataSet.SelectionSetManager.Elements().Count; i++)
 			{
 				selectionSet = (ISelectionSet) DomainDataSet.SelectionSetManager.Elements()[i];
 				itemList.Add( new DictionaryEntryEx( selectionSet.Label, selectionSet, DictionaryEntryExStringType.Display));
@@ -88,7 +88,7 @@ namespace WaterObjects.NET.LinkRerverser
 			progressBar.Value = 0;
 
 			// With zero links the loop never runs and the result is true.
-			for(int i = 0; i <= linkIDs.Count - 1; i += 1)
+			for(int i = 0; i < linkIDs.Count; i++)
 			{
 				localSuccess = SwapEndNodes(linkIDs[i]);
 				// A failed link does not stop the loop. For example, 10 links with one failure
@@ -107,7 +107,7 @@ namespace WaterObjects.NET.LinkRerverser
 
 			HmIDCollection validIDs = new HmIDCollection();
       
-			for(int i = 0; i <= IDs.Count - 1; i += 1)
+			for(int i = 0; i < IDs.Count; i++)
 			{
 				// The type is looked up for each ID because one selection set can mix element
 				// types.
